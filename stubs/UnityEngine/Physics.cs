@@ -44,11 +44,8 @@ namespace UnityEngine
             EngineHost.SceneObjects.Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
 
-        static bool Overlap(BoxCollider a, BoxCollider b)
-        {
-            Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
-            return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
-        }
+        static bool Overlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax) =>
+            amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
 
         /// <summary>Moves the agents, then sends enter messages for new overlaps and exit messages for ended ones.</summary>
         internal static void Step()
@@ -56,10 +53,12 @@ namespace UnityEngine
             foreach (var go in EngineHost.SceneObjects)
                 if (go.activeInHierarchy && go.GetComponent<AI.NavMeshAgent>() is AI.NavMeshAgent agent && agent.enabled) agent.Walk();
             var live = Live();
+            var min = live.Select(c => c.Min).ToArray();
+            var max = live.Select(c => c.Max).ToArray();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
-                    if (live[i].gameObject != live[j].gameObject && Overlap(live[i], live[j])) now.Add((live[i], live[j]));
+                    if (live[i].gameObject != live[j].gameObject && Overlap(min[i], max[i], min[j], max[j])) now.Add((live[i], live[j]));
             foreach (var (a, b) in pairs.Except(now).ToList())
             {
                 pairs.Remove((a, b));
