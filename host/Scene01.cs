@@ -341,6 +341,7 @@ public static class Scene01
         var rig = Obj("CarCam", null);
         var rt = rig.transform;
         var camCtl = rig.AddComponent<CameraControl>();
+        camCtl.scnCam.viewAutoFlip = true;
         cc.CarsC = rig.AddComponent<CarsControl>();
         cc.CarsC.cars = games;
         cc.CarsC.coin = coin;
