@@ -380,9 +380,7 @@ public class boardController : MonoBehaviour
 		else if(p == "Adult")
 		{
 			Vector3 endpos = barPos[indexP2].localPosition;
-			// The offset uses barPos[indexP1] rather than indexP2, so the adult sprite's side
-			// offset follows the kid's bar marker orientation.
-			endpos -= barPos[indexP1].right * 17;
+			endpos -= barPos[indexP2].right * 17;
 			endpos.z = 0;
 			StartCoroutine(SmoothMoveRT(RTSelectedAdult.localPosition,endpos,5,RTSelectedAdult));
 		}
