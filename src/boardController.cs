@@ -414,7 +414,6 @@ public class boardController : MonoBehaviour
 
 	IEnumerator MoveToPoint(GameObject toMove, bool d, int ind)
 	{
-		toMove.GetComponent<Collider>().enabled = true;
 		Vector3 pos = boardPos[ind].position;
 		if(toMove == selectedKid)
 		{
@@ -450,6 +449,7 @@ public class boardController : MonoBehaviour
 		Destroy(temp.gameObject);
 		toMove.GetComponent<Animator>().SetFloat("Speed",0);
 		toMove.GetComponent<UnityEngine.AI.NavMeshAgent>().Stop();
+		toMove.GetComponent<Collider>().enabled = true;
 		// After moving backward the figure faces the reverse way, so it is turned back to the
 		// starting rotation saved at setup.
 		if(!d)
