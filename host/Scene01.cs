@@ -119,6 +119,9 @@ public static class Scene01
         bc.RTKidF = Rt(Img("ProgKidF", pp, false).gameObject);
         bc.RTAdultM = Rt(Img("ProgAdultM", pp, false).gameObject);
         bc.RTAdultF = Rt(Img("ProgAdultF", pp, false).gameObject);
+        // The kid's sprite sits 17 right of the first bar marker and the adult's 17 left.
+        bc.RTKidM.localPosition = bc.RTKidF.localPosition = new Vector3(-313, 0, 0);
+        bc.RTAdultM.localPosition = bc.RTAdultF.localPosition = new Vector3(-347, 0, 0);
 
         BuildRoulette(bt, ui, blur);
         board.SetActive(false);
