@@ -380,9 +380,7 @@ public class boardController : MonoBehaviour
 		else if(p == "Adult")
 		{
 			Vector3 endpos = barPos[indexP2].localPosition;
-			// The offset uses barPos[indexP1] rather than indexP2, so the adult sprite's side
-			// offset follows the kid's bar marker orientation.
-			endpos -= barPos[indexP1].right * 17;
+			endpos -= barPos[indexP2].right * 17;
 			endpos.z = 0;
 			StartCoroutine(SmoothMoveRT(RTSelectedAdult.localPosition,endpos,5,RTSelectedAdult));
 		}
@@ -416,7 +414,6 @@ public class boardController : MonoBehaviour
 
 	IEnumerator MoveToPoint(GameObject toMove, bool d, int ind)
 	{
-		toMove.GetComponent<Collider>().enabled = true;
 		Vector3 pos = boardPos[ind].position;
 		if(toMove == selectedKid)
 		{
@@ -452,6 +449,7 @@ public class boardController : MonoBehaviour
 		Destroy(temp.gameObject);
 		toMove.GetComponent<Animator>().SetFloat("Speed",0);
 		toMove.GetComponent<UnityEngine.AI.NavMeshAgent>().Stop();
+		toMove.GetComponent<Collider>().enabled = true;
 		// After moving backward the figure faces the reverse way, so it is turned back to the
 		// starting rotation saved at setup.
 		if(!d)
