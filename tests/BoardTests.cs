@@ -10,11 +10,11 @@ public class BoardTests
     static boardController BC => boardController.BC;
     static rouletteController RC => rouletteController.RC;
 
-    /// <summary>Loads Scene01, enters the board game and gives both players' data; ends as Ana's wheel is up.</summary>
+    /// <summary>Goes through the menu into the board game and gives both players' data; ends as Ana's wheel is up.</summary>
     static void Enter(int seed)
     {
-        Play.Start(seed);
-        Play.Do("click main.WrapperSelectGame 1", "wait 5.5");
+        Play.Mode(1, seed);
+        Play.Do("wait 5.5");
         Play.Do("type NameInput Ana", "toggle GenreF on", "click boardController.SetData", "wait 2.5");
         Play.Do("type NameInput Beto", "toggle GenreM on", "click boardController.SetData", "wait 2.5");
         Play.Do("click boardController.SetData", "wait 3.5");
@@ -80,8 +80,8 @@ public class BoardTests
     [Fact]
     public void SetData_RefusesEmptyNameOrNoGender_SetGenreKeepsTheTogglesExclusive()
     {
-        Play.Start(1);
-        Play.Do("click main.WrapperSelectGame 1", "wait 5.5", "click boardController.SetData", "type NameInput Ana", "click boardController.SetData", "wait 2");
+        Play.Mode(1);
+        Play.Do("wait 5.5", "click boardController.SetData", "type NameInput Ana", "click boardController.SetData", "wait 2");
         Assert.False(Play.Printed("Jugador 2"));
         Play.Do("toggle GenreM on", "toggle GenreF on");
         Assert.False(BC.genreM.isOn);

@@ -13,8 +13,8 @@ public class CameraTests
     /// <summary>Driving area open: the rig is active and the camera follows car 1.</summary>
     static void Rig()
     {
-        Play.Start(1);
-        Play.Do("wait 6", "click main.WrapperSelectGame 0", "wait 2");
+        Play.Mode(0);
+        Play.Do("wait 2");
     }
 
     /// <summary>As a player: the driving area, the player's data, then into car 1.</summary>

@@ -15,14 +15,11 @@ public class DrivingTests
     static bool Talk => VC.prudence.GetBool("talk");
     static bool Guide(string state) => VC.prudence.GetCurrentAnimatorStateInfo(0).IsName(state);
 
-    /// <summary>
-    /// Loads Scene01, lets the intro's two voice lines end (5.1 s) and opens the driving area's
-    /// data form, whose voice 4 ends 2 s after the choice.
-    /// </summary>
+    /// <summary>Through the menu into the driving area's data form, whose voice 4 ends 2 s after the choice.</summary>
     static void Form()
     {
-        Play.Start(1);
-        Play.Do("wait 5.1", "click main.WrapperSelectGame 0", "wait 2.7");
+        Play.Mode(0);
+        Play.Do("wait 2.7");
     }
 
     /// <summary>Enters as Ana (female); with ins, clicks through the three instructions as each voice ends.</summary>
@@ -174,8 +171,8 @@ public class DrivingTests
     [Fact]
     public void VoiceThreePulsesItsButtonsWithTalkAndTheGuideBlinksEntersAndLeaves()
     {
-        Play.Start(1);
-        Play.Do("wait 5.1", "click main.WrapperPlay", "wait 1.8");
+        Play.Menu();
+        Play.Do("click main.WrapperPlay", "wait 1.8");
         Assert.True(VC.isVoice && Talk);
         Assert.True(Play.Object("BtnDriving").transform.localScale.x > 1.1f);
         Assert.True(Play.Object("BtnBoard").transform.localScale.x > 1.03f);

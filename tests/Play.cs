@@ -21,6 +21,20 @@ public static class Play
         if (!splash) EngineHost.LoadSceneNow("Scene01");
     }
 
+    /// <summary>Scene01 through the intro to the main menu, as a player gets there.</summary>
+    public static void Menu(int seed = 1)
+    {
+        Start(seed);
+        Do("wait 6", "click main.SetIntro", "wait 3");
+    }
+
+    /// <summary>From the main menu through Play into mode 0 (driving) or 1 (board).</summary>
+    public static void Mode(int mode, int seed = 1)
+    {
+        Menu(seed);
+        Do("click main.WrapperPlay", "wait 2.5", "click main.WrapperSelectGame " + mode);
+    }
+
     public static void Do(params string[] commands)
     {
         foreach (var c in commands) Game.Do(c);

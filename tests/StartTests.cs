@@ -4,12 +4,6 @@ using Xunit;
 /// <summary>Jobs 1-4: splash, intro, play and mode selection.</summary>
 public class StartTests
 {
-    static void ToMenu()
-    {
-        Play.Start();
-        Play.Do("wait 6", "click main.SetIntro", "wait 3");
-    }
-
     [Fact]
     public void SplashFadesShowsLoadingThenLoadsScene01()
     {
@@ -54,7 +48,7 @@ public class StartTests
     [Fact]
     public void PlayPopsModePanelAndSpeaks()
     {
-        ToMenu();
+        Play.Menu();
         Play.Do("click main.WrapperPlay", "wait 0.4");
         Assert.False(Play.Object("PanelMain").activeSelf);
         Assert.True(Play.Object("PanelSG").activeSelf);
@@ -69,14 +63,14 @@ public class StartTests
     [Fact]
     public void ModeZeroFadesIntoDrivingAndOneMovesCameraToWheel()
     {
-        ToMenu();
+        Play.Menu();
         Play.Do("click main.WrapperSelectGame 0", "wait 1.1");
         Assert.True(Play.Object("Driving").activeSelf);
         Assert.True(Play.Object("CarCam").activeSelf);
         Assert.False(Play.Object("MainCam").activeSelf);
         Assert.False(Play.Object("Fade").activeSelf);
 
-        ToMenu();
+        Play.Menu();
         Play.Do("click main.WrapperSelectGame 1", "wait 1.1");
         Assert.True(Play.Object("Board").activeSelf);
         Assert.Equal(Play.Object("CamPosRou").transform.position, Play.Object("MainCam").transform.position);
