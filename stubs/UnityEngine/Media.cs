@@ -63,7 +63,6 @@ namespace UnityEngine
         bool instanced;
 
         public bool enabled = true;
-        public Material sharedMaterial { get => shared; set { shared = value; instanced = false; } }
 
         /// <summary>Reading it gives this renderer its own copy of the material.</summary>
         public Material material

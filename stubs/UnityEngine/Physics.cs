@@ -15,10 +15,9 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
 
-        internal Vector3 Min => transform.position + center - size * 0.5f;
-        internal Vector3 Max => transform.position + center + size * 0.5f;
+        internal Vector3 Min => transform.position - size * 0.5f;
+        internal Vector3 Max => transform.position + size * 0.5f;
     }
 
     public class Collision
