@@ -105,7 +105,7 @@ namespace UnityEngine.UI
         public Color color = Color.white;
     }
 
-    /// <summary>Each change of its text prints a line: the game's screen here.</summary>
+    /// <summary>Each change of its text while the game runs prints a line: the game's screen here.</summary>
     public class Text : Graphic
     {
         string value = "";
@@ -117,7 +117,7 @@ namespace UnityEngine.UI
             {
                 if (this.value == value) return;
                 this.value = value;
-                Engine.Print(name + ": " + value);
+                if (!Engine.loading) Engine.Print(name + ": " + value);
             }
         }
     }
