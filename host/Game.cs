@@ -49,7 +49,7 @@ public static class Game
         }
         catch (Exception e) when (e is TargetInvocationException || e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is NullReferenceException)
         {
-            Say("cannot do \"" + line.Trim() + "\": " + e.Message);
+            Say("cannot do \"" + line.Trim() + "\": " + (e.InnerException ?? e).Message);
         }
         return true;
     }
