@@ -58,6 +58,13 @@ public class CameraTests
         Assert.Same(win.bright.material, win.back.material);
         Assert.False(SparkMaster.sparking);
         Assert.Equal(Car.position + new Vector3(0, 1, 0.5f), Scn.tm.position);
+        // Three taps on, the left seat looks out to the car's left; one more, the right seat to its right.
+        Key("0.1");
+        Key("0.1");
+        Key("0.1");
+        Assert.True(Vector3.Dot(Scn.tm.forward, -Car.right) > 0.99f);
+        Key("0.1");
+        Assert.True(Vector3.Dot(Scn.tm.forward, Car.right) > 0.99f);
         Play.Do("wait 3");
         Assert.False(Play.Object("GuiHead").activeSelf);
         Key("0.6");

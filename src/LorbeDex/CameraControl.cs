@@ -120,8 +120,8 @@ namespace LorbeDex
 			// Start from the car's rotation, then yaw by a fixed amount for the rear and side
 			// seats.
 			if (watch.view1.index == CamView.InBack) tm.Rotate(0, 180, 0);
-			if (watch.view1.index == CamView.InLeft) tm.Rotate(0, 90, 0);
-			if (watch.view1.index == CamView.InRight) tm.Rotate(0, 270, 0);
+			if (watch.view1.index == CamView.InLeft) tm.Rotate(0, 270, 0);
+			if (watch.view1.index == CamView.InRight) tm.Rotate(0, 90, 0);
 		}
 		private void rotateOutside(Vector3 p1, Vector3 p3, float dt)
 		{
