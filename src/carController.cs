@@ -108,7 +108,7 @@ public class carController : MonoBehaviour {
 		// is no car to enter, and coming from 0 there is no car to leave.
 		if(indexCar == 0)
 		{
-			CarC[prevIndexcar].sub.SetEngine(true);
+			CarC[prevIndexcar].sub.SetEngine(false);
 		}
 		else
 		{
@@ -118,7 +118,7 @@ public class carController : MonoBehaviour {
 			}
 			else
 			{
-				CarC[prevIndexcar].sub.SetEngine(true);
+				CarC[prevIndexcar].sub.SetEngine(false);
 				CarC[indexCar].sub.SetEngine(true);
 			}
 		}

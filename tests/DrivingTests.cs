@@ -94,8 +94,14 @@ public class DrivingTests
         Play.Do("click carController.ChangeCar");
         Assert.Equal("Car2", Target);
         Assert.True(CC.CarC[2].sub.engine.isPlaying);
+        Assert.False(CC.CarC[1].sub.engine.isPlaying);
         Play.Do("wait 1.1");
         Assert.True(Pos("ScnCam").x > 31);
+        // On to car 5, then back to walking: the car left behind falls silent.
+        Play.Do("click carController.ChangeCar", "click carController.ChangeCar", "click carController.ChangeCar");
+        Assert.True(CC.CarC[5].sub.engine.isPlaying);
+        Play.Do("click carController.ChangeCar");
+        Assert.False(CC.CarC[5].sub.engine.isPlaying);
     }
 
     [Fact]
