@@ -219,7 +219,8 @@ public class TPCamera : MonoBehaviour
         }
 
         float yRot = 0.0f;
-        float zRot = 0f;
+        // The horizontal drag orbits the camera around the target.
+        float zRot = xRot;
 
         //void camera moving
         characterOffset = follow.position + distanceUp * follow.up;

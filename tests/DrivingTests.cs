@@ -78,6 +78,13 @@ public class DrivingTests
         Play.Do("click TPCamera.WrapperRotateCamExtra", "wait 1");
         c = Pos("PlayerCam");
         Assert.True(c.x < -1.5f && Mathf.Abs(c.z - 6) < 0.5f);
+        // A sideways drag in the camera's area orbits it around the avatar.
+        Vector3 before = c - Pos("AvatarF");
+        Play.Do("click TPCamera.SetInArea True", "mouse down 100 100", "wait 0.05");
+        for (int x = 110; x <= 400; x += 10) Play.Do("mouse move " + x + " 100", "wait 0.02");
+        Play.Do("mouse up 400 100");
+        Vector3 after = Pos("PlayerCam") - Pos("AvatarF");
+        Assert.True(Vector3.Angle(new Vector3(before.x, 0, before.z), new Vector3(after.x, 0, after.z)) > 30f);
     }
 
     [Fact]
