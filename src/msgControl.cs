@@ -118,6 +118,7 @@ public class msgControl : MonoBehaviour {
 
 	IEnumerator PlayWarning(int ind)
 	{
+		isWarning = true;
 		// Asks the running message to stop and waits until it clears isMsg. stopMsg is then reset
 		// so later messages play in full.
 		if(isMsg)
@@ -129,7 +130,6 @@ public class msgControl : MonoBehaviour {
 			}
 			stopMsg = false;
 		}
-		isWarning = true;
 		if(!voiceController.VC.isPrudence)
 		{
 			voiceController.VC.WrapperSetPrudence(true);
