@@ -63,7 +63,7 @@ public class SpinWheel : MonoBehaviour
     {
         spinning = true;
         float timer = 0.0f;
-        float startAngle = roulette.eulerAngles.z;
+        float startAngle = -roulette.eulerAngles.z;
         // Travel is measured from the current angle, so the last frame lands on the target
         // rotation whatever angle is left over.
         maxAngle = maxAngle - startAngle;
