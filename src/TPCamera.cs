@@ -25,7 +25,7 @@ public class TPCamera : MonoBehaviour
     public float camSmoothDampTime = 0.1f;
     private Vector3 characterOffset2;
     private float distanceAwayFree;
-    public Vector3 RigToGoalDirection { get { Vector3 a = Vector3.Normalize(characterOffset - transform.position); return a; } }
+    public Vector3 RigToGoalDirection { get { return Vector3.Normalize(characterOffset - transform.position); } }
     private float lookWeight;
     private Vector3 savedRigToGoal;
     private bool canUpdate;
@@ -250,7 +250,7 @@ public class TPCamera : MonoBehaviour
         if (zRot != 0 || yRot != 0)
         {
             isPlayerRot = true;
-            transform.RotateAround(characterOffset, follow.up, (freeRotationDegreePerSecond) * ((Mathf.Abs(zRot) > rightStickThreshold ? zRot : 0)));
+            transform.RotateAround(characterOffset, follow.up, freeRotationDegreePerSecond * (Mathf.Abs(zRot) > rightStickThreshold ? zRot : 0));
         }
         else
         {
@@ -260,9 +260,8 @@ public class TPCamera : MonoBehaviour
 
         if (targetPosition == Vector3.zero)
         {
-            Vector3 ajust = new Vector3(0, 0, 0);
             // Pivot (0,2,0), direction (0,0,1), distance 2 gives target (0,2,-2).
-            targetPosition = characterOffset + ajust - (savedRigToGoal) * distanceAwayFree;
+            targetPosition = characterOffset - savedRigToGoal * distanceAwayFree;
         }
 
         CompensateForWalls(characterOffset, ref targetPosition);

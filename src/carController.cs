@@ -163,7 +163,7 @@ public class carController : MonoBehaviour {
 			player = avatarF;
 		}
 		player.gameObject.SetActive (true);
-		playerCam.GetComponent<TPCamera> ().follow = player.GetComponent<Transform> ();
+		playerCam.GetComponent<TPCamera> ().follow = player;
 		playerCam.GetComponent<TPCamera>().enabled = true;
 		panelData.gameObject.SetActive (false);
 		panelGame.gameObject.SetActive (true);
@@ -241,7 +241,7 @@ public class carController : MonoBehaviour {
 			txtIns.text = ins [i];
 			panelIns.gameObject.SetActive (true);
 			main.M.WrapperShowWindow (panelIns.GetComponent<RectTransform> ());
-			yield return new WaitForSeconds (1 * (i));
+			yield return new WaitForSeconds (i);
 			voiceController.VC.WrapperPlayVoice (indVoice [i]);
 			waitIns = true;
 			while(waitIns)

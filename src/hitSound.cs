@@ -19,7 +19,7 @@ public class hitSound : MonoBehaviour {
 	IEnumerator InsAud()
 	{
 		isPlaying = true;
-		AudioSource aud = Instantiate (rouletteController.RC.auds[0], transform.position, transform.rotation) as AudioSource;
+		AudioSource aud = Instantiate (rouletteController.RC.auds[0], transform.position, transform.rotation);
 		aud.Play ();
 		while(aud.isPlaying)
 		{

@@ -225,13 +225,12 @@ namespace LorbeDex
         }
 		public void add(int axisID, int dir, float freq, float amp, float damp, float phase, float variance)
 		{
-			float vary  = variance;
 			// variance is a percentage. 20 scales each value by a random factor from 1/1.2 to 1.2;
 			// damp and phase use half of it.
-			float f		= freq * vscale(vary);
-			float a		= amp  * vscale(vary) * dir;
-			float d		= damp  * vscale(vary * 0.5f);
-			float p		= phase * vscale(vary * 0.5f);
+			float f		= freq * vscale(variance);
+			float a		= amp  * vscale(variance) * dir;
+			float d		= damp  * vscale(variance * 0.5f);
+			float p		= phase * vscale(variance * 0.5f);
 			// axisID 0, 1 or 2 selects right, up or forward. init must run first because it fills
 			// axes.
 			Vector3 v	= this.axes[axisID];
@@ -682,7 +681,6 @@ namespace LorbeDex
         }
 		public void setCamSpiral(int on, GameCar car)
         {
-            float a = 0f;
 			// Orbit speed in degrees per second around world Y. aspeed starts at 0 and eases
 			// toward this value.
 			float aspeed2 = UnityEngine.Random.Range(-90f, 90f);
@@ -690,7 +688,7 @@ namespace LorbeDex
 			float radius2 = car.oi.radius * 1.5f + UnityEngine.Random.Range(1.25f, 4f);
 			// Both checks run, so on == 1 ends in Spiral; only on <= 0 gives Follow.
 			if (on <= 1) { this.scnCam.watch.mode = CamMode.Follow; }
-			if (on >= 1) { this.scnCam.watch.mode = CamMode.Spiral; this.scnCam.watch.spiral.set(a, aspeed2, radius2); }
+			if (on >= 1) { this.scnCam.watch.mode = CamMode.Spiral; this.scnCam.watch.spiral.set(0f, aspeed2, radius2); }
 		}
         public void setCanCamera(bool activ)
         {
