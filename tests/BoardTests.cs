@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The board game (jobs 5-11), played from Scene01 by two players, Ana (girl) and Beto (man).</summary>
+/// <summary>The board game, played from Scene01 by two players, Ana (girl) and Beto (man).</summary>
 // Spin outcomes follow the seeded Random and these helpers' exact waits. Seeds found: 1 dare 1; 2 dare 7 (timed);
 // 7 question 0; 4 questions 1, 2; 13 penalty, penalty, question 0; 53 dare 4 (timed), penalty, penalty.
 public class BoardTests
@@ -65,7 +65,7 @@ public class BoardTests
     static int Loads() => Play.Lines.FindAll(l => l.Contains("scene Scene01 loaded")).Count;
 
     [Fact]
-    public void Job5_PlayersGiveNameAndGender_FiguresFollow_InstructionsLeadToFirstTurn()
+    public void PlayersGiveNameAndGender_FiguresFollow_InstructionsLeadToFirstTurn()
     {
         Enter(1);
         Assert.True(Play.Printed("sound voice04") && Play.Printed("TxtData: Jugador 2") && Play.Printed("sound voice05") && Play.Printed("sound voice52"));
@@ -95,7 +95,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job6_DownwardDragSpinsTheWheel_SlotsLightUp_WheelDrops()
+    public void DownwardDragSpinsTheWheel_SlotsLightUp_WheelDrops()
     {
         Enter(7);
         Assert.Equal(Vector3.zero, Play.Object("RouletteMove").transform.localPosition);
@@ -114,7 +114,7 @@ public class BoardTests
 
     // Seed 7: the wheel lands on a question (question 0).
     [Fact]
-    public void Job7_Question_AnswersShowOneByOne_RightAnswerMovesTheFigureOneSquare()
+    public void Question_AnswersShowOneByOne_RightAnswerMovesTheFigureOneSquare()
     {
         Enter(7);
         Spin();
@@ -134,7 +134,7 @@ public class BoardTests
 
     // Seed 1: the wheel lands on a dare (dare 1, not timed).
     [Fact]
-    public void Job8_Dare_GivenToTheOther_RatedThreeStars_MovesThePlayer()
+    public void Dare_GivenToTheOther_RatedThreeStars_MovesThePlayer()
     {
         Enter(1);
         Spin();
@@ -169,7 +169,7 @@ public class BoardTests
 
     // Seed 53: Ana's dare moves her to square 1, then penalties for Beto (on square 0) and Ana (on square 1).
     [Fact]
-    public void Job9_Penalty_LosesTheTurnOnSquareZero_ElseWalksBackOneSquare()
+    public void Penalty_LosesTheTurnOnSquareZero_ElseWalksBackOneSquare()
     {
         Enter(53);
         Turn();
@@ -189,7 +189,7 @@ public class BoardTests
 
     // Seed 4: two questions (1 then 2); Ana starts her turn on square 10.
     [Fact]
-    public void Job10_TurnsAlternate_WrongAnswerLosesTheTurn_WinOnSquare11EndsAfterPlayer2()
+    public void TurnsAlternate_WrongAnswerLosesTheTurn_WinOnSquare11EndsAfterPlayer2()
     {
         Enter(4);
         BC.indexP1 = 10;
@@ -209,7 +209,7 @@ public class BoardTests
 
     // Seed 13: both lose their turns (penalties on square 0), then Ana's question (0).
     [Fact]
-    public void Job11_SquareLightsUpWhenAFigureStepsOnIt()
+    public void SquareLightsUpWhenAFigureStepsOnIt()
     {
         Enter(13);
         Turn();

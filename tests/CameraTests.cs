@@ -3,7 +3,7 @@ using LorbeDex;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The car camera (jobs 22–25), fed by CarsControl, and the rules it rests on.</summary>
+/// <summary>The car camera, fed by CarsControl, and the rules it rests on.</summary>
 public class CameraTests
 {
     static CamScn Scn => CameraControl.o.scnCam;
@@ -30,7 +30,7 @@ public class CameraTests
     static int Views() => Play.Lines.Count(l => l.Contains("GuiHead: View "));
 
     [Fact]
-    public void Job22_FollowsCurrentCarFromViewOffset_SkyTurnsAlong()
+    public void FollowsCurrentCarFromViewOffset_SkyTurnsAlong()
     {
         InCar();
         Play.Do("click carController.ChangeCar", "move Car2 4 0 10 1", "wait 3");
@@ -43,7 +43,7 @@ public class CameraTests
     }
 
     [Fact]
-    public void Job23_TapTurnsHoldJumps_CockpitBrightWithoutSparks()
+    public void TapTurnsHoldJumps_CockpitBrightWithoutSparks()
     {
         InCar();
         Key("0.1");
@@ -73,7 +73,7 @@ public class CameraTests
     }
 
     [Fact]
-    public void Job24_ReversingTurnsToFrontDroneView_ForwardBringsItBack()
+    public void ReversingTurnsToFrontDroneView_ForwardBringsItBack()
     {
         InCar();
         Play.Do("move Car1 0 0 -3 1");
@@ -84,7 +84,7 @@ public class CameraTests
     }
 
     [Fact]
-    public void Job25_CanCameraMenuPoseAndImport()
+    public void CanCameraMenuPoseAndImport()
     {
         Rig();
         CameraControl c = CameraControl.o;

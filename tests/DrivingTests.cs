@@ -3,7 +3,7 @@ using LorbeDex;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The driving area (JOBS.md 12–21), played through Scene01 with the host's commands.</summary>
+/// <summary>The driving area, played through Scene01 with the host's commands.</summary>
 public class DrivingTests
 {
     static carController CC => carController.CC;

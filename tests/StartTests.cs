@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-4: splash, intro, play and mode selection.</summary>
+/// <summary>The start: splash, intro, play and mode selection.</summary>
 public class StartTests
 {
     [Fact]
